@@ -232,5 +232,6 @@ namespace CyteTor
         public int Durum { get; set; }
         public string Id { get; set; }
         public string TelefonNumarasi { get; set; }
+        public string SonKullanimZamani { get; set; }
     }
 }

@@ -223,7 +223,7 @@ namespace CyteTor
         /// <summary>
         /// Deletion runs only after a successful router check. Each selected id is looked up, and
         /// "column0,column2" is queued in Ayarlar.Silinecekler before HotspotUserSil is called for
-        /// each entry.
+        /// each entry; then the queue is emptied.
         /// </summary>
         private void DialogBoxKullaniciSilOnayButton_Click(object sender, RoutedEventArgs e)
         {
@@ -234,8 +234,6 @@ namespace CyteTor
                 foreach (string item in SelectedUser.Distinct().ToArray())
                 {
                     var Veri = HotSpotUser.HotSpotUserGetir("SELECT * FROM HotSpotUser WHERE Id = '" + item + "' LIMIT 1 ");
-                    // Silinecekler is never cleared in this class, so entries queued by earlier
-                    // deletes are passed to HotspotUserSil again.
                     Ayarlar.Silinecekler.Add((Veri[0].ToString() + "," + Veri[2].ToString()));
                    
                 }
@@ -249,6 +247,7 @@ namespace CyteTor
                 {
 
                 }
+                Ayarlar.Silinecekler.Clear();
                 SelectedUser.Clear();
                 DataGridKisiListesi();
                 KullaniciSilDialog.IsOpen = false;

@@ -86,6 +86,31 @@ namespace CyteTor
             return returnVal;
         }
 
+        /// <summary>
+        /// Creates the folder of the file that BaglantiString names and runs TorrelioHotSpot.sql,
+        /// shipped next to the executable, on it. The script only creates what is missing.
+        /// </summary>
+        public static int VeritabaniOlustur()
+        {
+            try
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(new SQLiteConnectionStringBuilder(BaglantiString).DataSource));
+                using (SQLiteConnection db = new SQLiteConnection(BaglantiString))
+                {
+                    db.Open();
+                    using (SQLiteCommand komut = new SQLiteCommand(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TorrelioHotSpot.sql")), db))
+                    {
+                        komut.ExecuteNonQuery();
+                    }
+                    return 1;
+                }
+            }
+            catch
+            {
+                return 0;
+            }
+        }
+
         public static DispatcherTimer SilineceKullaniciKontrolTimer;
         /// <summary>
         /// Returns 1 once the UPDATE has run, even if no row matched the Id; returns 0 only when an

@@ -133,9 +133,8 @@ namespace CyteTor
             }
             else
             {
-                // While the system is disabled, the buttons are shown opposite to the stored value
-                // (1 shows Panel, 2 shows Pro). Their Checked handlers then overwrite
-                // ProPanelRadioDurum with the displayed choice.
+                // While the system is disabled, the buttons show the stored choice but cannot be
+                // changed.
                 ProRadio.IsEnabled = false;
                 PanelRadio.IsEnabled = false;
 
@@ -148,13 +147,13 @@ namespace CyteTor
                 {
                     if (Ayarlar.ProPanelRadioDurum == 1)
                     {
-                        ProRadio.IsChecked = false;
-                        PanelRadio.IsChecked = true;
+                        ProRadio.IsChecked = true;
+                        PanelRadio.IsChecked = false;
                     }
                     else if (Ayarlar.ProPanelRadioDurum == 2)
                     {
-                        ProRadio.IsChecked = true;
-                        PanelRadio.IsChecked = false;
+                        ProRadio.IsChecked = false;
+                        PanelRadio.IsChecked = true;
                     }
                 }
             }
