@@ -1,9 +1,11 @@
 // Stand-in for the MaterialDesignThemes package (MaterialDesignThemes.Wpf), which NuGet does not
 // serve here: only the controls and members that CyteTor's windows use, under the same XAML namespace.
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Markup;
+using System.Windows.Media;
 
 [assembly: XmlnsDefinition("http://materialdesigninxaml.net/winfx/xaml/themes", "MaterialDesignThemes.Wpf")]
 [assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
@@ -118,9 +120,44 @@ namespace MaterialDesignThemes.Wpf
         }
     }
 
+    /// <summary>Hint shows its text in grey inside an empty text or password box.</summary>
     public static class HintAssist
     {
-        public static readonly DependencyProperty HintProperty = DependencyProperty.RegisterAttached("Hint", typeof(object), typeof(HintAssist));
+        public static readonly DependencyProperty HintProperty = DependencyProperty.RegisterAttached("Hint", typeof(object), typeof(HintAssist), new PropertyMetadata(null, HintDegisti));
+
+        private static void HintDegisti(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            Control kutu = d as Control;
+            if (!(kutu is TextBox) && !(kutu is PasswordBox))
+            {
+                return;
+            }
+            VisualBrush ipucu = new VisualBrush(new TextBlock { Text = Convert.ToString(e.NewValue), Foreground = Brushes.Gray, Margin = new Thickness(3, 0, 0, 0) })
+            {
+                Stretch = Stretch.None,
+                AlignmentX = AlignmentX.Left
+            };
+            RoutedEventHandler guncelle = (s, a) =>
+            {
+                if (((kutu as TextBox)?.Text ?? ((PasswordBox)kutu).Password) == "")
+                {
+                    kutu.Background = ipucu;
+                }
+                else
+                {
+                    kutu.ClearValue(Control.BackgroundProperty);
+                }
+            };
+            kutu.Loaded += guncelle;
+            if (kutu is TextBox metinKutusu)
+            {
+                metinKutusu.TextChanged += (s, a) => guncelle(s, a);
+            }
+            else
+            {
+                ((PasswordBox)kutu).PasswordChanged += guncelle;
+            }
+        }
 
         public static object GetHint(DependencyObject element)
         {
