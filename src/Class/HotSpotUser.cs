@@ -21,6 +21,21 @@ namespace CyteTor.Class
             try
             {
                 RouterKaydet(KullaniciAdi, KullaniciAdi, Sifre, TelefonNumarasi, Durum, Profil);
+                return SatirEkle(ServerId, KullaniciAdi, Sifre, SonKullanimZamani, TelefonNumarasi, Durum, Profil, HmsdenGelen);
+            }
+            catch
+            {
+                return 0;
+            }
+        }
+
+        /// <summary>
+        /// Inserts the row alone, for a user that the router already holds as it is.
+        /// </summary>
+        private static int SatirEkle(int ServerId, string KullaniciAdi, string Sifre, string SonKullanimZamani, string TelefonNumarasi, int Durum, string Profil, int HmsdenGelen)
+        {
+            try
+            {
                 using (SQLiteConnection connection = new SQLiteConnection(Ayarlar.BaglantiString))
                 {
                     connection.Open();
@@ -176,7 +191,7 @@ namespace CyteTor.Class
                 {
                     if (KayitliKullanici(ServerId, kullanici.KullaniciAdi) == null)
                     {
-                        HotspotUserEkle(ServerId, kullanici.KullaniciAdi, kullanici.Sifre, string.Format("{0:yyyy-MM-dd HH:mm:00}", DateTime.Now.AddYears(1)), kullanici.TelefonNumarasi, kullanici.Durum, kullanici.Profil, 0);
+                        SatirEkle(ServerId, kullanici.KullaniciAdi, kullanici.Sifre, string.Format("{0:yyyy-MM-dd HH:mm:00}", DateTime.Now.AddYears(1)), kullanici.TelefonNumarasi, kullanici.Durum, kullanici.Profil, 0);
                     }
                 }
                 return 1;
