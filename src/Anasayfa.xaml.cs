@@ -186,12 +186,10 @@ namespace CyteTor
         {
             try
             {
-                var item = HotspotUserList.SelectedItem;
-                // Index 6 of SelectedCells is taken to be the Id column, the seventh column
-                // counting the checkbox column. This reads the currently selected row, not
-                // necessarily the row whose box was clicked. Any failure is swallowed, so the tick
-                // is simply not recorded.
-                TextBlock cell = HotspotUserList.SelectedCells[6].Column.GetCellContent(item) as TextBlock;
+                var item = (sender as CheckBox).DataContext;
+                // Column 6 is the Id column, the seventh column counting the checkbox column. It
+                // is read from the row whose box was clicked, selected or not.
+                TextBlock cell = HotspotUserList.Columns[6].GetCellContent(item) as TextBlock;
                 string value = cell.Text;
                 // Converting through int keeps the stored form identical to what the uncheck
                 // handler removes. For example, "007" becomes "7".
@@ -207,10 +205,10 @@ namespace CyteTor
         {
             try
             {
-                var item = HotspotUserList.SelectedItem;
-                TextBlock cell = HotspotUserList.SelectedCells[6].Column.GetCellContent(item) as TextBlock;
+                var item = (sender as CheckBox).DataContext;
+                TextBlock cell = HotspotUserList.Columns[6].GetCellContent(item) as TextBlock;
                 string value = cell.Text;
-                SelectedUser.Remove(Convert.ToInt32(value).ToString());
+                SelectedUser.RemoveAll(x => x == Convert.ToInt32(value).ToString());
 
             }
             catch
@@ -361,6 +359,9 @@ namespace CyteTor
                     PrelodWaitYazi.Visibility = Visibility.Visible;
 
                     HotspotUserList.Items.Clear();
+                    // The rows come back with their boxes unticked, so no earlier tick stays
+                    // queued for deletion.
+                    SelectedUser.Clear();
                     HotspotUserList.Items.Refresh();
                 }));
                 // The query runs on the worker thread. Items is only touched through the
@@ -390,7 +391,7 @@ namespace CyteTor
 
         private void HotspotUserList_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            if(HotspotUserList.Items.Count > 0)
+            if(HotspotUserList.Items.Count > 0 && HotspotUserList.SelectedItem != null)
             {
                 var item = HotspotUserList.SelectedItem;
                 TextBlock cell = HotspotUserList.SelectedCells[6].Column.GetCellContent(item) as TextBlock;
@@ -428,8 +429,7 @@ namespace CyteTor
         }
 
         /// <summary>
-        /// Mirrors the add dialog, with two differences: the default time gets ":00" appended, and
-        /// the stored format keeps seconds.
+        /// Mirrors the add dialog, with one difference: the stored format keeps seconds.
         /// </summary>
         private void DialogBoxKullaniciDuzenleOnayButton_Click(object sender, RoutedEventArgs e)
         {
@@ -459,7 +459,7 @@ namespace CyteTor
             if (saat == "" || saat == null)
             {
                 DateTime temp = DateTime.Now;
-                saat = temp.ToShortTimeString().ToString() + ":00";
+                saat = temp.ToShortTimeString().ToString();
             }
             if (kullaniciadi == "")
             {

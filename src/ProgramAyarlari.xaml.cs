@@ -36,9 +36,14 @@ namespace CyteTor
 
         private void AyarlarOnayla_Click(object sender, RoutedEventArgs e)
         {
-            // An empty box throws FormatException here, and digits beyond int range throw
-            // OverflowException; neither is caught.
-            Ayarlar.ZamanAyari = Convert.ToInt32(ZamanAyariTextBox.Text);
+            // An empty box, or digits beyond int range, save nothing.
+            int zaman;
+            if (!int.TryParse(ZamanAyariTextBox.Text, out zaman))
+            {
+                MessageBox.Show("Geçerli Bir Zaman Girmeden Kayıt Edemezsiniz!!!");
+                return;
+            }
+            Ayarlar.ZamanAyari = zaman;
             Ayarlar.AyarGuncelle(1, Ayarlar.ZamanAyari.ToString());
             // Saving with the system enabled requires a panel choice (1 = Pro, 2 = Panel). When
             // the system is disabled, the current choice, including 0, is saved without this

@@ -42,11 +42,10 @@ namespace CyteTor
         {
             try
             {
-                object item = ServerList.SelectedItem;
-                // Reads the Id from the sixth column of the selected row, not from the row whose
-                // check box fired. If no row is selected, the exception is swallowed and nothing
-                // is recorded.
-                string id = (ServerList.SelectedCells[5].Column.GetCellContent(item) as TextBlock).Text;
+                // Reads the Id from the sixth column of the row whose check box fired, selected
+                // or not.
+                object item = (sender as CheckBox).DataContext;
+                string id = (ServerList.Columns[5].GetCellContent(item) as TextBlock).Text;
                 SelectedServer.Add(Convert.ToInt32(id));
             }
             catch { }
@@ -56,11 +55,10 @@ namespace CyteTor
         {
             try
             {
-                object item = ServerList.SelectedItem;
-                string id = (ServerList.SelectedCells[5].Column.GetCellContent(item) as TextBlock).Text;
-                // List.Remove removes only the first match, so an Id added twice stays in the list
-                // once.
-                SelectedServer.Remove(Convert.ToInt32(id));
+                object item = (sender as CheckBox).DataContext;
+                string id = (ServerList.Columns[5].GetCellContent(item) as TextBlock).Text;
+                // Every copy goes, so an Id added twice is not left behind.
+                SelectedServer.RemoveAll(x => x == Convert.ToInt32(id));
             } catch { }
         }
 
@@ -131,8 +129,11 @@ namespace CyteTor
         private void ServerList_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             object item = ServerList.SelectedItem;
-            // Throws if the double click happens with no row selected, because this handler has no
-            // try/catch.
+            // A double click with no row selected opens nothing.
+            if (item == null)
+            {
+                return;
+            }
             int id = Convert.ToInt32((ServerList.SelectedCells[5].Column.GetCellContent(item) as TextBlock).Text);
             string[] serverInfo = Class.Server.ServerGetir(id);
             // Array layout used below: 0 = Id, 1 = name, 2 = address, 3 = user name, 4 = password.

@@ -122,7 +122,7 @@ public partial class Test : Window
             if (Ayarlar.con != null && Ayarlar.con.Client != null && Ayarlar.con.Client.Connected)
             {
                 // Poll with a zero timeout returns immediately; a true result means data is
-                // waiting or the peer closed the connection.
+                // waiting or the peer closed the connection, a false one that it is open and idle.
                 if (Ayarlar.con.Client.Poll(0, SelectMode.SelectRead))
                 {
                     byte[] buff = new byte[1];
@@ -136,8 +136,8 @@ public partial class Test : Window
                     {
                         try
                         {
-                            // Sends a real query so a connection is only reported alive when the
-                            // router still answers with a reply record.
+                            // Data is waiting: sends a real query so the connection is only reported
+                            // alive when the router still answers with a reply record.
                             Mikrotik.Send("/system/identity/getall",true);
                             string[] value = Mikrotik.Read()[0].Split('=');
                             // The first reply word must split into "!re" followed by "name";
@@ -162,7 +162,7 @@ public partial class Test : Window
                 }
                 else
                 {
-                    return false;
+                    return true;
                 }
             }
             else

@@ -39,8 +39,8 @@ namespace CyteTor
         {
             try
             {
-                var secim = ProgramUserList.SelectedItem;
-                var OtelKodu = ((ProgramUserList.SelectedCells[4].Column.GetCellContent(secim)) as TextBlock).Text;
+                var secim = (sender as CheckBox).DataContext;
+                var OtelKodu = ((ProgramUserList.Columns[4].GetCellContent(secim)) as TextBlock).Text;
                 SelectedYonetici.Add(Convert.ToInt32(OtelKodu));
             }
             catch { }
@@ -49,9 +49,9 @@ namespace CyteTor
         {
             try
             {
-                var secim = ProgramUserList.SelectedItem;
-                var OtelKodu = ((ProgramUserList.SelectedCells[4].Column.GetCellContent(secim)) as TextBlock).Text;
-                SelectedYonetici.Remove(Convert.ToInt32(OtelKodu));
+                var secim = (sender as CheckBox).DataContext;
+                var OtelKodu = ((ProgramUserList.Columns[4].GetCellContent(secim)) as TextBlock).Text;
+                SelectedYonetici.RemoveAll(x => x == Convert.ToInt32(OtelKodu));
             }
             catch { }
         }
