@@ -143,9 +143,9 @@ namespace CyteTor
                                 KulaniciAdiSifreHataAlert.IsOpen = true;
                             }
                         }
-                        catch
+                        catch (Exception hata)
                         {
-                            KulaniciAdiSifreHataAlertText.Text = "Kullanıcıadınız veya Şifreniz Hatalı!";
+                            KulaniciAdiSifreHataAlertText.Text = hata.Message;
                             KulaniciAdiSifreHataAlert.IsOpen = true;
                         }
 

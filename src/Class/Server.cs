@@ -119,12 +119,13 @@ namespace CyteTor.Class
                 using (SQLiteConnection connection = new SQLiteConnection(Ayarlar.BaglantiString))
                 {
                     connection.Open();
-                    using (SQLiteCommand command = new SQLiteCommand("UPDATE ServerListesi SET ServerAdi = @ServerAdi, ServerIp = @ServerIp, ServerUserName = @ServerUserName, ServerUserPass = @ServerUserPass WHERE Id = " + ServerId.ToString() + " LIMIT 1", connection))
+                    using (SQLiteCommand command = new SQLiteCommand("UPDATE ServerListesi SET ServerAdi = @ServerAdi, ServerIp = @ServerIp, ServerUserName = @ServerUserName, ServerUserPass = @ServerUserPass, Durum = @Durum WHERE Id = " + ServerId.ToString() + " LIMIT 1", connection))
                     {
                         command.Parameters.AddWithValue("@ServerAdi", ServerAdi ?? "");
                         command.Parameters.AddWithValue("@ServerIp", ServerIp ?? "");
                         command.Parameters.AddWithValue("@ServerUserName", ServerUserName ?? "");
                         command.Parameters.AddWithValue("@ServerUserPass", ServerUserPass ?? "");
+                        command.Parameters.AddWithValue("@Durum", Durum);
                         command.ExecuteNonQuery();
                     }
                     return 1;
