@@ -66,8 +66,8 @@ namespace CyteTor
         {
             // Example: selections 3, 5, 3 are sent as "3,5". With nothing selected, an empty
             // string is passed.
-            int[] _Id = SelectedServer.Distinct().ToArray();
-            if (Server.ServerSil(String.Join(",", _Id)) == 1)
+            int[] idler = SelectedServer.Distinct().ToArray();
+            if (Server.ServerSil(String.Join(",", idler)) == 1)
             {
                 // The selection and the list are cleared and reloaded only when ServerSil returns
                 // 1; otherwise the dialog stays open and the Ids are kept.

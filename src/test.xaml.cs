@@ -20,24 +20,24 @@ public partial class Test : Window
         
     }
 
-    private void Button_Click(object sender, RoutedEventArgs e)
+    private void SilinecekleriYazButton_Click(object sender, RoutedEventArgs e)
     {
       
         try
         {
             HotSpotUser.GunuGecmisKullaniciKontrol();
             // Duplicates are dropped so each account is printed once.
-            var qwe = Ayarlar.Silinecekler.Distinct().ToArray();
+            var silinecekler = Ayarlar.Silinecekler.Distinct().ToArray();
 
             try
             {
-                foreach (var VARIABLE in qwe)
+                foreach (var silinecek in silinecekler)
                 {
                     // Each entry is expected to hold at least two comma-separated fields; a
                     // shorter entry ends the whole loop in the empty catch.
-                    var aaa = VARIABLE.Split(',');
+                    var alanlar = silinecek.Split(',');
 
-                    Console.WriteLine(aaa[0] + " --- " + aaa[1]);
+                    Console.WriteLine(alanlar[0] + " --- " + alanlar[1]);
                 }
             }
             catch
@@ -52,26 +52,26 @@ public partial class Test : Window
         }
     }
 
-    private void Button_Click_1(object sender, RoutedEventArgs e)
+    private void AktifKullanicilariYazButton_Click(object sender, RoutedEventArgs e)
     {
-        Dictionary<int,object> ff=new Dictionary<int, object>();
+        Dictionary<int,object> aktifIdleri=new Dictionary<int, object>();
         int i = 0;
-        foreach (var asd in MikrotikIslemleri.MikrotikHotSpotActiveUserList())
+        foreach (var aktif in MikrotikIslemleri.MikrotikHotSpotActiveUserList())
         {
-            ff.Add(i++,asd.Id);
+            aktifIdleri.Add(i++,aktif.Id);
          
         }
 
-        foreach (var VARIABLE in ff)
+        foreach (var aktifId in aktifIdleri)
         {
-            Console.WriteLine(VARIABLE.Value);
+            Console.WriteLine(aktifId.Value);
         }
 
         
 
     }
 
-    private void Button_Click_2(object sender, RoutedEventArgs e)
+    private void MikrotikBaglanButton_Click(object sender, RoutedEventArgs e)
     {
         try
         {
@@ -95,7 +95,7 @@ public partial class Test : Window
         }
     }
 
-    private void Button_Click_3(object sender, RoutedEventArgs e)
+    private void MikrotikGirisButton_Click(object sender, RoutedEventArgs e)
     {
         if (!CyteTor.Class.Mikrotik.Login("admin", "PASSWORD_PLACEHOLDER"))
         {

@@ -40,8 +40,8 @@ namespace CyteTor
             try
             {
                 var secim = (sender as CheckBox).DataContext;
-                var OtelKodu = ((ProgramUserList.Columns[4].GetCellContent(secim)) as TextBlock).Text;
-                SelectedYonetici.Add(Convert.ToInt32(OtelKodu));
+                var id = ((ProgramUserList.Columns[4].GetCellContent(secim)) as TextBlock).Text;
+                SelectedYonetici.Add(Convert.ToInt32(id));
             }
             catch { }
         }
@@ -50,16 +50,16 @@ namespace CyteTor
             try
             {
                 var secim = (sender as CheckBox).DataContext;
-                var OtelKodu = ((ProgramUserList.Columns[4].GetCellContent(secim)) as TextBlock).Text;
-                SelectedYonetici.RemoveAll(x => x == Convert.ToInt32(OtelKodu));
+                var id = ((ProgramUserList.Columns[4].GetCellContent(secim)) as TextBlock).Text;
+                SelectedYonetici.RemoveAll(x => x == Convert.ToInt32(id));
             }
             catch { }
         }
 
         private void DialogBoxYoneticiSilOnayButton_Click(object sender, RoutedEventArgs e)
         {
-            var Otel_ = SelectedYonetici.Distinct().ToArray();
-            int Sonuc = Yonetici.YoneticiSil(string.Join(",", Otel_));
+            var idler = SelectedYonetici.Distinct().ToArray();
+            int Sonuc = Yonetici.YoneticiSil(string.Join(",", idler));
             if (Sonuc == 1)
             {
                 SelectedYonetici.Clear();
@@ -68,7 +68,7 @@ namespace CyteTor
             }
         }
 
-        private void HotSpotKullaniciEkleButton_Click(object sender, RoutedEventArgs e)
+        private void YoneticiEkleButton_Click(object sender, RoutedEventArgs e)
         {
             YoneticiEkleDialog.IsOpen = true;
         }
