@@ -56,7 +56,7 @@ namespace CyteTor
             foreach (ServerListesiClass server in CyteTor.Class.Server.ServerListele("1"))
             {
                 ComboboxItem item2 = new ComboboxItem();
-                item2.Text = server.ServerAdi.ToString();
+                item2.Text = server.ServerAdi;
                 item2.Value = server.Id;
                 ServerSecComboBox.Items.Add(item2);
 
@@ -232,7 +232,7 @@ namespace CyteTor
                 foreach (string item in SelectedUser.Distinct().ToArray())
                 {
                     var Veri = HotSpotUser.HotSpotUserGetir("SELECT * FROM HotSpotUser WHERE Id = '" + item + "' LIMIT 1 ");
-                    Ayarlar.Silinecekler.Add((Veri[0].ToString() + "," + Veri[2].ToString()));
+                    Ayarlar.Silinecekler.Add(Veri[0] + "," + Veri[2]);
                    
                 }
                 try { 
@@ -293,14 +293,11 @@ namespace CyteTor
 
             if (tarih == "" || tarih == null)
             {
-                DateTime temp = DateTime.Now;
-                temp =  temp.AddYears(1);
-                tarih = temp.ToShortDateString();
+                tarih = DateTime.Now.AddYears(1).ToShortDateString();
             }
             if(saat == "" || saat == null)
             {
-                DateTime temp = DateTime.Now;
-                saat = temp.ToShortTimeString();
+                saat = DateTime.Now.ToShortTimeString();
             }
             if (kullaniciadi == "")
             {
@@ -353,7 +350,7 @@ namespace CyteTor
                     // is offset 100 units down from the top.
                     PreloadArkaplan.Height = HotspotUserList.ActualHeight;
                     PreloadArkaplan.Width = HotspotUserList.ActualWidth;
-                    PreloadArkaplan.Margin = new Thickness(0, 100, 0, 0); ;
+                    PreloadArkaplan.Margin = new Thickness(0, 100, 0, 0);
                     PreloadArkaplan.Visibility = Visibility.Visible;
                     PreloadResmi.Visibility = Visibility.Visible;
                     PrelodWaitYazi.Visibility = Visibility.Visible;
@@ -401,13 +398,13 @@ namespace CyteTor
                 var data = CyteTor.Class.HotSpotUser.HotSpotUserGetir("SELECT * FROM HotSpotUser WHERE Id='" + Convert.ToInt32(value).ToString() + "' LIMIT 1");
                 if (data != null)
                 {
-                    HotSpotKullaniciDuzenleKullaniciAdiText.Text = data[2].ToString();
-                    HotSpotKullaniciDuzenleSifreText.Text = data[3].ToString();
-                    HotSpotKullaniciDuzenleTelNoText.Text = data[5].ToString();
-                    HotSpotKullaniciDuzenleKullaniciIdText.Text = data[0].ToString();
+                    HotSpotKullaniciDuzenleKullaniciAdiText.Text = data[2];
+                    HotSpotKullaniciDuzenleSifreText.Text = data[3];
+                    HotSpotKullaniciDuzenleTelNoText.Text = data[5];
+                    HotSpotKullaniciDuzenleKullaniciIdText.Text = data[0];
                     // The stored expiry is split on a space into a date and a time. A value
                     // without a space makes tarih[1] throw.
-                    String[] tarih = data[4].ToString().Split(' ');
+                    String[] tarih = data[4].Split(' ');
                     HotSpotKullaniciDuzenleTarih.Text = tarih[0];
                     HotSpotKullaniciDuzenleSaat.Text = tarih[1];
                     // Column 7 holds the status. 1 maps to "Aktif" at index 0, and everything else
@@ -452,14 +449,11 @@ namespace CyteTor
 
             if (tarih == "" || tarih == null)
             {
-                DateTime temp = DateTime.Now;
-                temp = temp.AddYears(1);
-                tarih = temp.ToShortDateString();
+                tarih = DateTime.Now.AddYears(1).ToShortDateString();
             }
             if (saat == "" || saat == null)
             {
-                DateTime temp = DateTime.Now;
-                saat = temp.ToShortTimeString().ToString();
+                saat = DateTime.Now.ToShortTimeString();
             }
             if (kullaniciadi == "")
             {

@@ -6,7 +6,7 @@ using System.Windows.Input;
 namespace CyteTor
 {
     /// <summary>
-    /// /// Interaction logic for ProgramAyarlari.xaml
+    /// Interaction logic for ProgramAyarlari.xaml
     /// </summary>
     public partial class ProgramAyarlari : Page
     {

@@ -9,7 +9,7 @@ using System.Windows.Media;
 namespace CyteTor
 {
     /// <summary>
-    /// /// Interaction logic for ServerAyarlari.xaml
+    /// Interaction logic for ServerAyarlari.xaml
     /// </summary>
     public partial class ServerAyarlari : Page
     {
@@ -139,11 +139,11 @@ namespace CyteTor
             // Array layout used below: 0 = Id, 1 = name, 2 = address, 3 = user name, 4 = password.
             if(serverInfo != null)
             {
-                ServerDuzenleServerAdiText.Text = serverInfo[1].ToString();
-                ServerDuzenleServerIpText.Text = serverInfo[2].ToString();
-                ServerDuzenleServerUserNameText.Text = serverInfo[3].ToString();
-                ServerDuzenleServerUserPassText.Text = serverInfo[4].ToString();
-                ServerDuzenleServerId.Text = serverInfo[0].ToString();
+                ServerDuzenleServerAdiText.Text = serverInfo[1];
+                ServerDuzenleServerIpText.Text = serverInfo[2];
+                ServerDuzenleServerUserNameText.Text = serverInfo[3];
+                ServerDuzenleServerUserPassText.Text = serverInfo[4];
+                ServerDuzenleServerId.Text = serverInfo[0];
                 ServerDuzenleDialog.IsOpen = true;
             }
         }

@@ -106,7 +106,7 @@ namespace CyteTor
         //Giriş Kontrol
         private async void LoginGirisButton_ClickAsync(object sender, RoutedEventArgs e)
         {
-            if (LoginKullaniciAdiText.Text.ToString() == "" || LoginKullaniciSifre.Password.ToString() == "")
+            if (LoginKullaniciAdiText.Text == "" || LoginKullaniciSifre.Password == "")
             {
                 KulaniciAdiSifreHataAlertText.Text = "Kullanıcıadınız veya Şifreniz Boş!";
                 KulaniciAdiSifreHataAlert.IsOpen = true;
@@ -116,14 +116,14 @@ namespace CyteTor
                 PreloadArkaplan.Visibility = Visibility.Visible;
                 PreloadResmi.Visibility = Visibility.Visible;
 
-                if (PreloadArkaplan.Visibility.ToString() == "Visible")
+                if (PreloadArkaplan.Visibility == Visibility.Visible)
                 {
-                    if (PreloadResmi.Visibility.ToString() == "Visible")
+                    if (PreloadResmi.Visibility == Visibility.Visible)
                     {
                         try
                         {
                             User usr = new User();
-                            int LoginResult = usr.UserLogin(LoginKullaniciAdiText.Text.ToString(), LoginKullaniciSifre.Password.ToString());
+                            int LoginResult = usr.UserLogin(LoginKullaniciAdiText.Text, LoginKullaniciSifre.Password);
 
                             if (LoginResult == 1)
                             {

@@ -1,5 +1,4 @@
 using System;
-using System.Configuration;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -14,7 +13,6 @@ namespace CyteTor
             byte[] keyArray;
             byte[] toEncryptArray = Encoding.UTF8.GetBytes(toEncrypt);
 
-            AppSettingsReader settingsReader = new AppSettingsReader();
             string key = Ayarlar.SecurityKey;
 
             if (useHashing)
@@ -41,8 +39,6 @@ namespace CyteTor
         {
             byte[] keyArray;
             byte[] toEncryptArray = Convert.FromBase64String(cipherString);
-
-            AppSettingsReader settingsReader = new AppSettingsReader();
 
             string key = Ayarlar.SecurityKey;
 
